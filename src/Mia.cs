@@ -58,13 +58,13 @@ namespace MIAInclude
 					// prints them as switch cases, then returns without reading the rest.
 					string id = sr.ReadLine();
 					tokens = new ArrayList();
+					tokens.Add(id);
 					string str2;
 					while(true)
 					{
 						str2 = sr.ReadLine();
-						// A line starting with "{" is treated as the next ID, so a parameter value
-						// starting with "{" would be misread here.
-						if(str2.StartsWith("{") || str2 == "$")
+						// A line that is one of the script's IDs starts the next entry.
+						if(hash.Contains(str2) || str2 == "$")
 						{
 							if(!hash.Contains(id))
 							{
