@@ -35,11 +35,12 @@ namespace MIAInclude
 				Mia mia = new Mia();
 				mia.Read(path);
 				bool bInclude = false;
+				int depth = 0;
 				ArrayList newList = new System.Collections.ArrayList();
 				foreach(Token t in mia.List)
 				{
-					// While inside an include region, the old body is dropped until the region
-					// end; the end token itself is kept.
+					// While inside an include region, the old body, with any regions nested in it,
+					// is dropped until the region's own end; the end token itself is kept.
 					if(!bInclude)
 					{
 						newList.Add(t);
@@ -61,7 +62,9 @@ namespace MIAInclude
 					}
 					else
 					{
-						if(t.IsCodeFoldingRegionEnd)
+						if(t.IsCodeFoldingRegion && !t.IsCodeFoldingRegionEnd) depth++;
+						else if(t.IsCodeFoldingRegionEnd && depth > 0) depth--;
+						else if(t.IsCodeFoldingRegionEnd)
 						{
 							bInclude = false;
 							newList.Add(t);

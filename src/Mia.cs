@@ -22,7 +22,7 @@ namespace MIAInclude
 		}
 		public void Read(string path, bool parseDump)
 		{
-			using(StreamReader sr = new StreamReader(path,Encoding.ASCII))
+			using(StreamReader sr = new StreamReader(path,Encoding.Latin1))
 			{
 				ArrayList tokens = new ArrayList();
 
@@ -164,7 +164,7 @@ namespace MIAInclude
 
 		public void Write(string path)
 		{
-			using(StreamWriter sw = new StreamWriter(path,false,Encoding.ASCII))
+			using(StreamWriter sw = new StreamWriter(path,false,Encoding.Latin1))
 			{
 				foreach(Token t in this.List)
 				{
