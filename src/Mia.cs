@@ -44,12 +44,12 @@ namespace MIAInclude
 
 				if((line = sr.ReadLine()) != "$") throw new Exception("Unknown format (after ids)!");
 
-				Hashtable hash = new Hashtable();
+				Hashtable byId = new Hashtable();
 				foreach(Token t in this.List)
 				{
 					// The ID lookup lets the parameter section refer to tokens by ID; duplicate
 					// IDs keep the last token.
-					hash[t.ID] = t;
+					byId[t.ID] = t;
 				}
 
 				if(parseDump)
@@ -59,33 +59,33 @@ namespace MIAInclude
 					string id = sr.ReadLine();
 					tokens = new ArrayList();
 					tokens.Add(id);
-					string str2;
+					string next;
 					while(true)
 					{
-						str2 = sr.ReadLine();
+						next = sr.ReadLine();
 						// A line that is one of the script's IDs starts the next entry.
-						if(hash.Contains(str2) || str2 == "$")
+						if(byId.Contains(next) || next == "$")
 						{
-							if(!hash.Contains(id))
+							if(!byId.Contains(id))
 							{
 								throw new Exception("Unknown ID");
 							}
-							Token tok = (Token)hash[id];
+							Token tok = (Token)byId[id];
 							tok.Params = (string[])tokens.ToArray(typeof(string));
 							tokens = new ArrayList();
-							if(str2 == "$") break;
-							id = str2;
+							if(next == "$") break;
+							id = next;
 						}
-						tokens.Add(str2);
+						tokens.Add(next);
 					}
 
 					tokens = new ArrayList();
-					Hashtable hash2 = new Hashtable();
+					Hashtable firstByCmd = new Hashtable();
 					foreach(Token t in this.List)
 					{
-						if(!hash2.Contains(t.Cmd))
+						if(!firstByCmd.Contains(t.Cmd))
 						{
-							hash2[t.Cmd] = t;
+							firstByCmd[t.Cmd] = t;
 							tokens.Add(t);
 						}
 					}
@@ -105,11 +105,11 @@ namespace MIAInclude
 					line = sr.ReadLine();
 					if(line == "$") break;
 
-					if(!hash.Contains(line))
+					if(!byId.Contains(line))
 					{
 						throw new Exception("Unknown ID");
 					}
-					Token tok = (Token)hash[line];
+					Token tok = (Token)byId[line];
 					// The number of parameter lines is not stored in the file; it comes from the
 					// per-command table, so a wrong count shifts every later entry.
 					tok.Params = new string[tok.ParamCount];
