@@ -36,7 +36,7 @@ namespace MIAInclude
 				mia.Read(path);
 				bool bInclude = false;
 				int depth = 0;
-				ArrayList newList = new System.Collections.ArrayList();
+				ArrayList newList = new ArrayList();
 				foreach(Token t in mia.List)
 				{
 					// While inside an include region, the old body, with any regions nested in it,
@@ -72,7 +72,7 @@ namespace MIAInclude
 					}
 				}
 
-				mia.List = ((Token[])(newList.ToArray(typeof(Token))));
+				mia.List = (Token[])newList.ToArray(typeof(Token));
 
 				Console.WriteLine();
 				Console.WriteLine("Writing backup to {0}", path + ".incbak");
